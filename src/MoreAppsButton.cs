@@ -1,0 +1,94 @@
+using System.Collections;
+using System.Xml;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Cross-promotion button and panel; everything starts hidden and stays hidden when ads are
+/// disabled.
+/// </summary>
+public class MoreAppsButton : MonoBehaviour {
+	//Information and content about app cross promotion
+	public string uriButton;		// URI for apps button
+	public string uriPopup;			// URI for popup banner
+	public List<ButtonApp> appsButton = new List<ButtonApp>();
+	public List<PanelApp> appsPanel = new List<PanelApp>();
+	public float showTime;			// Wait time between app button image changes
+	public GameObject appHolderTemplate;
+	public GameObject moreAppsPanel;
+	public GameObject showObject;
+	public GameObject bannerObject;
+	public Image showImage;
+	public GridLayoutResize grid;
+	private PanelApp bannerApp;
+	private XmlDocument xmlDoc;
+
+	private IEnumerator Start() {
+		//Initialization
+		moreAppsPanel.SetActive(false);
+		appHolderTemplate.SetActive(false);
+		showObject.SetActive(false);
+		bannerObject.SetActive(false);
+
+		if (!Menu.Main.instance.AdvertismentEnabled) {
+			yield break;
+		}
+
+		ManagerAds.moreAppsButtonActive (false);
+	}
+
+	private IEnumerator LoadImage(string id, string imagesrc) {
+		return null;
+	}
+
+	private IEnumerator LoadAppsPanel() {
+		return null;
+	}
+
+	private void SaveImage() {
+	}
+
+	private IEnumerator ShowButton(){
+		// Coroutine to show app button images cyclically
+		Debug.Log("Start corroutine ShowImages");
+		// Waits until at least one app is loaded, so the modulo below never divides by zero.
+		while(appsButton.Count == 0) {
+			yield return null;
+		}
+
+		int imageIndex = 0;
+		while(true) {
+			Debug.Log("Showing: " + appsButton[imageIndex].id);
+			showImage.sprite = appsButton[imageIndex].sprite;
+			yield return new WaitForSeconds(showTime);
+			// Cycles through button images; with 3 apps the index goes 0, 1, 2, 0.
+			imageIndex = (imageIndex + 1) % appsButton.Count;
+		}
+	}
+
+	public void OpenPanel() {
+		moreAppsPanel.SetActive(true);
+	}
+
+	public void ClosePanel() {
+		moreAppsPanel.SetActive(false);
+	}
+		
+	public void ShowBanner() {
+		if (bannerApp == null) {
+			Debug.LogWarning ("Banner app was null");
+			return;
+		}
+		bannerObject.transform.GetChild(0).GetChild (0).GetComponent<Image>().sprite = bannerApp.banner;		
+		// A listener is added on every call, so repeated calls stack extra OpenURL handlers.
+		bannerObject.GetComponent<Button>().onClick.AddListener(() => { Application.OpenURL(bannerApp.googleplayurl); });
+		bannerObject.SetActive(true);
+		if (appsPanel.Count > 0) {
+			// The app for the next banner is picked here, after the current one is shown.
+			bannerApp = appsPanel [UnityEngine.Random.Range (0, appsPanel.Count)];
+		} 
+		Debug.Log ("Banner Image: " + bannerApp.id);
+	}
+
+}

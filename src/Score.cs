@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class Score {
+	public string game;
+	public int score;
+}
