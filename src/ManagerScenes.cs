@@ -32,8 +32,8 @@ public static class ManagerScenes
             loadMode = LoadSceneMode.Single;
             loadedScenes.Clear();
             loadedScenes.Add(sceneName);
-            _loadedScenes.Add(SceneManager.GetSceneByName(sceneName));
             _loadedScenes.Clear();
+            _loadedScenes.Add(SceneManager.GetSceneByName(sceneName));
         }
         // Recorded before the load call, so it names the requested scene even while loading.
         lastScene = sceneName;
@@ -55,8 +55,8 @@ public static class ManagerScenes
             loadMode = LoadSceneMode.Single;
             loadedScenes.Clear();
             loadedScenes.Add(sceneName);
-            _loadedScenes.Add(SceneManager.GetSceneByName(sceneName));
             _loadedScenes.Clear();
+            _loadedScenes.Add(SceneManager.GetSceneByName(sceneName));
         }
         lastScene = sceneName;
         AsyncOperation async = SceneManager.LoadSceneAsync(sceneName, loadMode);

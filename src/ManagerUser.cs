@@ -25,11 +25,17 @@ public static class ManagerUser {
 
 		public override Type BindToType(string assemblyName, string typeName) {
 			for (int i = 0; i < allowed.Length; i++) {
-				if (allowed[i].FullName == typeName) {
+				if (withoutAssemblies(allowed[i].FullName) == withoutAssemblies(typeName)) {
 					return allowed[i];
 				}
 			}
 			throw new SerializationException("Unexpected type in save file: " + typeName);
+		}
+
+		// The save names the assembly of a generic argument after the runtime that wrote it
+		// (mscorlib for List<int>), so names are compared without those assemblies.
+		private static string withoutAssemblies(string typeName) {
+			return System.Text.RegularExpressions.Regex.Replace(typeName, @", [^\[\]]+\]", "]");
 		}
 	}
 
