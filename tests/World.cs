@@ -16,12 +16,18 @@ public abstract class World : IDisposable
 {
     protected World()
     {
-        Engine.Reset();
-        UnityEngine.Random.InitState(3);
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "games-tests", Guid.NewGuid().ToString("N"));
         Application.systemLanguage = SystemLanguage.English;
         Screen.width = 1920;
         Screen.height = 1080;
+        Restart();
+    }
+
+    /// <summary>The device is turned off and on: the world starts empty, the saved data stays.</summary>
+    public static void Restart()
+    {
+        Engine.Reset();
+        UnityEngine.Random.InitState(3);
         foreach (string language in new[] { "br", "es" })
             foreach (string narration in new[] { "end", "newScore", "congrats", "hello" })
                 Resources.Add("Narrations/" + language, Clip(narration));
@@ -31,7 +37,8 @@ public abstract class World : IDisposable
     public virtual void Dispose()
     {
         Assert.DoesNotContain(Debug.log, line => line.StartsWith("Error"));
-        Directory.Delete(Application.persistentDataPath, true);
+        if (Directory.Exists(Application.persistentDataPath))
+            Directory.Delete(Application.persistentDataPath, true);
     }
 
     public static GameObject Make(string name, Transform parent = null, params Type[] types)
@@ -118,12 +125,17 @@ public abstract class World : IDisposable
     }
 
     /// <summary>Starts the app in the menu and launches the game from it, as the player does.</summary>
+    public static void StartApp()
+    {
+        SceneManager.LoadScene("Menu");
+        Engine.Frame();
+    }
+
     public static T Launch<T>(string scene, Func<T> content) where T : Component
     {
         T game = null;
         Engine.RegisterScene(scene, () => { Basics(); game = content(); });
-        SceneManager.LoadScene("Menu");
-        Engine.Frame();
+        StartApp();
         ManagerAds.LoadGame(scene);
         Engine.Run(1.2f);
         return game;
