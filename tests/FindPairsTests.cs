@@ -5,36 +5,13 @@ using FindPairs;
 
 public class FindPairsTests : World
 {
-    static Controller Scene()
-    {
-        Controller game = Add<Controller>();
-        game.levels = new[] { 4, 6 };
-        game.images = new[] { Picture("apple"), Picture("pear"), Picture("plum") };
-        game.cameraValues = new[] { new Controller.CameraValues { size = 5, position = new Vector3(0, 0, -10) }, new Controller.CameraValues { size = 6 } };
-        game.finalCameraValues = new Controller.CameraValues { size = 7 };
-        game.pointsPair = 2;
-        game.pointsLevel = 5;
-        game.waitTimeOnError = 1;
-        game.cards = new GameObject[6];
-        for (int i = 0; i < 6; i++)
-        {
-            Card card = Add<Card>(null, "Card" + i);
-            card.gameObject.AddComponent<BoxCollider2D>();
-            card.transform.position = new Vector3(-5 + 2 * i, 0);
-            card.picture = Add<SpriteRenderer>(card.transform);
-            card.back = Add<SpriteRenderer>(card.transform);
-            game.cards[i] = card.gameObject;
-        }
-        return game;
-    }
-
     static Card[] Dealt => Object.FindObjectsOfType<Card>();
     static bool FaceUp(Card card) => card.picture.enabled;
 
     [Fact]
     public void Matching_cards_score_and_stay_up_different_ones_turn_back_and_the_last_pair_deals_the_next_level()
     {
-        Controller game = Launch("3_FindPairs", Scene);
+        Controller game = Launch("3_FindPairs", FindPairs);
         Card[] cards = Dealt;
         Assert.Equal(4, cards.Length);
         Assert.DoesNotContain(cards, FaceUp);
@@ -68,7 +45,7 @@ public class FindPairsTests : World
     [Fact]
     public void Money_stops_at_the_maximum()
     {
-        Controller game = Launch("3_FindPairs", Scene);
+        Controller game = Launch("3_FindPairs", FindPairs);
         ManagerMoney.MaximumMoney = 3;
         Card first = Dealt[0];
         Click(first);

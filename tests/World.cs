@@ -3,16 +3,15 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Lays out in code what the scenes would hold, starts them as Unity would and plays them with
-/// frames and the pointer. Every test begins on a new device and fails on any logged error.
+/// Starts the scenes laid out in Scenes as Unity would and plays them with frames and the
+/// pointer. Every test begins on a new device and fails on any logged error.
 /// </summary>
-public abstract class World : IDisposable
+public abstract class World : Scenes, IDisposable
 {
     protected World()
     {
@@ -28,9 +27,7 @@ public abstract class World : IDisposable
     {
         Engine.Reset();
         UnityEngine.Random.InitState(3);
-        foreach (string language in new[] { "br", "es" })
-            foreach (string narration in new[] { "end", "newScore", "congrats", "hello" })
-                Resources.Add("Narrations/" + language, Clip(narration));
+        Narrations("br", "es");
         Engine.RegisterScene("Menu", () => { Persistent(); Basics(); });
     }
 
@@ -41,96 +38,13 @@ public abstract class World : IDisposable
             Directory.Delete(Application.persistentDataPath, true);
     }
 
-    public static GameObject Make(string name, Transform parent = null, params Type[] types)
-    {
-        GameObject go = new GameObject(name, types);
-        go.transform.SetParent(parent, false);
-        return go;
-    }
-
-    public static T Add<T>(Transform parent = null, string name = null) where T : Component => Make(name ?? typeof(T).Name, parent, typeof(T)).GetComponent<T>();
-
-    public static T Prefab<T>(params Type[] more) where T : Component => Engine.Prefab(Make(typeof(T).Name, null, more.Prepend(typeof(T)).ToArray())).GetComponent<T>();
-
-    public static Sprite Picture(string name) => Sprite.Create(new Texture2D(100, 100) { name = name }, new Rect(0, 0, 100, 100), new Vector2(0.5f, 0.5f));
-
-    public static AudioClip Clip(string name, float seconds = 1) => AudioClip.Create(name, (int)(seconds * 1000), 1, 1000, false);
-
-    public static Text Text(Transform parent) => Add<Text>(parent);
-
-    /// <summary>The menu's persistent objects: Main with its sound source, the ads and the transitions.</summary>
-    public static Menu.Main Persistent(bool ads = false)
-    {
-        Menu.Main main = Add<Menu.Main>(null, "Main");
-        main.AdvertismentEnabled = ads;
-        main.goodAnswer = Clip("good");
-        main.wrongAnswer = Clip("wrong");
-        main.levelUp = Clip("levelUp");
-        main.gem = Clip("gem");
-        main.crowd = Clip("crowd");
-        main.coins = Clip("coins");
-        main.endGameNarrations = new[] { Clip("end") };
-        main.newScoreGameNarrations = new[] { Clip("newScore") };
-        main.congratsNarrations = new[] { Clip("congrats") };
-        main.scoreAnimationCurve = AnimationCurve.Linear(0, 0, 1, 1);
-        ManagerSoundSource source = Prefab<ManagerSoundSource>(typeof(AudioSource));
-        source.source = source.GetComponent<AudioSource>();
-        main.SoundSource = source.gameObject;
-
-        ManagerAds ads_ = main.gameObject.AddComponent<ManagerAds>();
-        ads_.interstitialTime = 60;
-        ads_.crossPromotionTime = 30;
-        MoreAppsButton more = ads_.moreApps = Add<MoreAppsButton>(main.transform);
-        more.showObject = Make("Show", more.transform);
-        more.showImage = Add<Image>(more.showObject.transform);
-        more.moreAppsPanel = Make("Panel", more.transform);
-        more.grid = Make("Grid", more.moreAppsPanel.transform, typeof(RectTransform), typeof(GridLayoutGroup), typeof(GridLayoutResize)).GetComponent<GridLayoutResize>();
-        more.appHolderTemplate = Make("Template", more.grid.transform, typeof(Button));
-        Transform holder = Make("Holder", more.appHolderTemplate.transform).transform;
-        Add<Image>(holder);
-        Text(holder);
-        more.bannerObject = Make("Banner", more.transform, typeof(Button));
-        Add<Image>(Make("Frame", more.bannerObject.transform).transform);
-
-        Transitions transitions = Add<Transitions>(null, "Transitions");
-        transitions.papers = Make("Papers", transitions.transform);
-        return main;
-    }
-
-    /// <summary>What every scene holds: the camera, the HUD, the store and the finish screen.</summary>
-    public static Menu.HUD Basics()
-    {
-        Add<Camera>(null, "Main Camera").transform.position = new Vector3(0, 0, -10);
-        Menu.HUD hud = Add<Menu.HUD>(null, "HUD");
-        hud.money = Text(hud.transform);
-        hud.moneyIcon = Make("Icon", hud.transform).transform;
-        hud.time = Text(hud.transform);
-        hud.board = Make("Board", hud.transform);
-        hud.boardText = Text(hud.board.transform);
-
-        Store store = Add<Store>(null, "Store");
-        store.wallet = Add<Wallet>(store.transform);
-        store.wallet.transform.position = new Vector3(8, 4);
-        store.wallet.coin = Prefab<CoinAnimation>();
-        store.wallet.stars = Add<ParticleSystem>(store.transform);
-
-        FinishScreen finish = Add<FinishScreen>(null, "FinishScreen");
-        Transform panel = Make("Panel", finish.transform).transform;
-        finish.newResult = Make("New", panel);
-        finish.oldResult = Make("Old", panel);
-        finish.rewardTexts = new[] { Text(panel) };
-        finish.gameImage = Add<Image>(panel);
-        finish.confetis = Make("Confetti", finish.transform);
-        return hud;
-    }
-
-    /// <summary>Starts the app in the menu and launches the game from it, as the player does.</summary>
     public static void StartApp()
     {
         SceneManager.LoadScene("Menu");
         Engine.Frame();
     }
 
+    /// <summary>Starts the app in the menu and launches the game from it, as the player does.</summary>
     public static T Launch<T>(string scene, Func<T> content) where T : Component
     {
         T game = null;
@@ -139,17 +53,6 @@ public abstract class World : IDisposable
         ManagerAds.LoadGame(scene);
         Engine.Run(1.2f);
         return game;
-    }
-
-    public static void Point(Vector3 world) => Input.mousePosition = Camera.main.WorldToScreenPoint(world);
-
-    public static void Click(Component target)
-    {
-        Point(target.transform.position);
-        Input.mouseHeld = true;
-        Engine.Frame();
-        Input.mouseHeld = false;
-        Engine.Frame();
     }
 
     /// <summary>Lets the game run out of time and the coins land; gives what the save file holds for it.</summary>
