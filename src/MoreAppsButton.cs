@@ -36,14 +36,53 @@ public class MoreAppsButton : MonoBehaviour {
 		}
 
 		ManagerAds.moreAppsButtonActive (false);
+		yield return StartCoroutine(LoadAppsPanel());
+		WWW www = new WWW(uriButton);
+		yield return www;
+		XmlDocument buttonDoc = new XmlDocument();
+		buttonDoc.LoadXml(www.text);
+		foreach (XmlNode node in buttonDoc.GetElementsByTagName("app")) {
+			StartCoroutine(LoadImage(node["id"].InnerText, node["imagesrc"].InnerText));
+		}
+		StartCoroutine(ShowButton());
 	}
 
 	private IEnumerator LoadImage(string id, string imagesrc) {
-		return null;
+		WWW www = new WWW(new System.Uri(new System.Uri(uriButton), imagesrc).AbsoluteUri);
+		yield return www;
+		appsButton.Add(new ButtonApp { id = id, imagesrc = imagesrc, sprite = ToSprite(www.texture) });
 	}
 
 	private IEnumerator LoadAppsPanel() {
-		return null;
+		WWW www = new WWW(uriPopup);
+		yield return www;
+		xmlDoc = new XmlDocument();
+		xmlDoc.LoadXml(www.text);
+		foreach (XmlNode node in xmlDoc.GetElementsByTagName("app")) {
+			if (node["active"].InnerText != "true") {
+				continue;
+			}
+			PanelApp app = new PanelApp { id = node["id"].InnerText, googleplayurl = node["googleplayurl"].InnerText,
+				applestoreurl = node["applestoreurl"].InnerText, appbundleid = node["appbundleid"].InnerText,
+				active = node["active"].InnerText, iconsrc = node["iconsrc"].InnerText, bannersrc = node["bannersrc"].InnerText };
+			foreach (XmlNode title in node.SelectNodes("title")) {
+				app.title[title.Attributes["lang"].Value] = title.InnerText;
+			}
+			WWW icon = new WWW(new System.Uri(new System.Uri(uriPopup), app.iconsrc).AbsoluteUri);
+			yield return icon;
+			app.icon = ToSprite(icon.texture);
+			WWW banner = new WWW(new System.Uri(new System.Uri(uriPopup), app.bannersrc).AbsoluteUri);
+			yield return banner;
+			app.banner = ToSprite(banner.texture);
+			app.Inflate(appHolderTemplate);
+			appsPanel.Add(app);
+		}
+		grid.UpdateSize();
+		bannerApp = appsPanel[UnityEngine.Random.Range(0, appsPanel.Count)];
+	}
+
+	private static Sprite ToSprite(Texture2D texture) {
+		return Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
 	}
 
 	private void SaveImage() {
@@ -80,9 +119,10 @@ public class MoreAppsButton : MonoBehaviour {
 			Debug.LogWarning ("Banner app was null");
 			return;
 		}
+		PanelApp shown = bannerApp;
 		bannerObject.transform.GetChild(0).GetChild (0).GetComponent<Image>().sprite = bannerApp.banner;		
-		// A listener is added on every call, so repeated calls stack extra OpenURL handlers.
-		bannerObject.GetComponent<Button>().onClick.AddListener(() => { Application.OpenURL(bannerApp.googleplayurl); });
+		bannerObject.GetComponent<Button>().onClick.RemoveAllListeners();
+		bannerObject.GetComponent<Button>().onClick.AddListener(() => { Application.OpenURL(shown.googleplayurl); });
 		bannerObject.SetActive(true);
 		if (appsPanel.Count > 0) {
 			// The app for the next banner is picked here, after the current one is shown.

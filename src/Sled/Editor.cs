@@ -106,6 +106,12 @@ namespace Sled
 
 		public void SaveMap()
 		{
+			string file = levelName + ".txt";
+			System.IO.File.WriteAllText(path + file, ObjectsToString("start", new[] { start }) + ObjectsToString("finish", new[] { finish }) + ObjectsToString("planes", planes)
+				+ ObjectsToString("elevations", elevations) + ObjectsToString("mounts", mounts) + ObjectsToString("ramps", ramps) + "sled=" + startingPos.x + "," + startingPos.y + "#" + newLine);
+			debugText.text = "saved " + file;
+			debugObject.SetActive(true);
+			StartCoroutine(hideDebugObject());
 		}
 
 

@@ -217,7 +217,7 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            path = url.StartsWith("file://") ? url.Substring(7) : url;
+            path = url.StartsWith("file://") ? new Uri(url).LocalPath : url;
             try
             {
                 bytes = File.ReadAllBytes(path);

@@ -180,11 +180,9 @@ namespace Farm
 		// aumentar el número de zanahorias almacenadas
 		public void increaseCrateRaddishes(Sprite spr)
 		{
-			radishCount++;
-
 			if (radishCount >= CrateRadishesParent.childCount) return;
 
-			SpriteRenderer r = CrateRadishesParent.GetChild(radishCount).GetComponent<SpriteRenderer>();
+			SpriteRenderer r = CrateRadishesParent.GetChild(radishCount++).GetComponent<SpriteRenderer>();
 			r.sprite = spr;
 			r.enabled = true;
 		}
