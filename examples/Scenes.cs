@@ -48,6 +48,9 @@ public class Scenes
         ads_.interstitialTime = 60;
         ads_.crossPromotionTime = 30;
         MoreAppsButton more = ads_.moreApps = Add<MoreAppsButton>(main.transform);
+        string server = System.IO.Path.Combine(AppContext.BaseDirectory, "moreapps");
+        more.uriPopup = new Uri(System.IO.Path.Combine(server, "popup.xml")).AbsoluteUri;
+        more.uriButton = new Uri(System.IO.Path.Combine(server, "button.xml")).AbsoluteUri;
         more.showObject = Make("Show", more.transform);
         more.showImage = Add<Image>(more.showObject.transform);
         more.moreAppsPanel = Make("Panel", more.transform);
@@ -125,9 +128,12 @@ public class Scenes
 
     public static void Point(Vector3 world) => Input.mousePosition = Camera.main.WorldToScreenPoint(world);
 
-    public static void Click(Component target)
+    public static void Click(Component target) => Click(target.transform.position);
+
+    /// <summary>Presses the mouse button over a point of the world for a frame, then lets go.</summary>
+    public static void Click(Vector3 world)
     {
-        Point(target.transform.position);
+        Point(world);
         Input.mouseHeld = true;
         Engine.Frame();
         Input.mouseHeld = false;

@@ -26,14 +26,7 @@ public class HiddenTests : World
         return game;
     }
 
-    static void Tap(Image picture, Sprite prop)
-    {
-        Point(picture.transform.position + (Vector3)picture.props.Single(p => p.prop == prop).pos);
-        Input.mouseHeld = true;
-        Engine.Frame();
-        Input.mouseHeld = false;
-        Engine.Frame();
-    }
+    static void Tap(Image picture, Sprite prop) => Click(picture.transform.position + (Vector3)picture.props.Single(p => p.prop == prop).pos);
 
     [Fact]
     public void Finding_the_shown_props_in_turn_scores_each_then_the_picture_and_the_pictures_come_each_once_before_repeating()

@@ -41,12 +41,8 @@ public class MazeTests : World
     /// <summary>Clicks a point that only tiles of the route cover.</summary>
     static void Pick(int id)
     {
-        Point(Route(id).SelectMany(t => Enumerable.Range(0, 400).Select(k => t.transform.position + new Vector3(k % 20 * 0.05f - 0.475f, k / 20 * 0.05f - 0.475f)))
+        Click(Route(id).SelectMany(t => Enumerable.Range(0, 400).Select(k => t.transform.position + new Vector3(k % 20 * 0.05f - 0.475f, k / 20 * 0.05f - 0.475f)))
             .First(p => Tiles.Where(t => In(t, p)).All(t => t.id == id)));
-        Input.mouseHeld = true;
-        Engine.Frame();
-        Input.mouseHeld = false;
-        Engine.Frame();
     }
 
     static void Lit(int id, Color c) => Assert.All(Route(id), t => Assert.True(Mathf.Abs(t.sombra.color.r - c.r) + Mathf.Abs(t.sombra.color.g - c.g) < 0.1f));

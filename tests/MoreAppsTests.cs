@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -13,9 +11,6 @@ public class MoreAppsTests : World
         Engine.RegisterScene("Menu", () =>
         {
             more = Persistent(ads).GetComponent<ManagerAds>().moreApps;
-            string folder = Path.Combine(AppContext.BaseDirectory, "moreapps");
-            more.uriPopup = new Uri(Path.Combine(folder, "popup.xml")).AbsoluteUri;
-            more.uriButton = new Uri(Path.Combine(folder, "button.xml")).AbsoluteUri;
             more.showTime = 2;
             Basics();
         });
