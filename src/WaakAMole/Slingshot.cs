@@ -37,7 +37,6 @@ namespace WaakAMole
 
         // Cooldown State
         public bool cooldown;
-        YieldInstruction reloadingTimeYield;
 
         // MonoBehaviour Methods
 
@@ -57,10 +56,6 @@ namespace WaakAMole
             {
                 animator = GetComponent<Animator>();
             }
-
-            // The wait object is built once at Start, so later changes to reloadingTime have no
-            // effect.
-            reloadingTimeYield = new WaitForSeconds(reloadingTime);
         }
 
         // Clicked the slingshot
@@ -129,7 +124,8 @@ namespace WaakAMole
 
         IEnumerator Reload()
         {
-            yield return reloadingTimeYield;
+            // The controller sets shotCooldown at its start, which may come after this one's.
+            yield return new WaitForSeconds(shotCooldown);
             cooldown = false;
         }
     }
