@@ -22,8 +22,8 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture;
-        public Rect rect;
-        public float pixelsPerUnit;
+        internal Rect rect;
+        internal float pixelsPerUnit;
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100) =>
             new Sprite { texture = texture, rect = rect, pixelsPerUnit = pixelsPerUnit, name = texture.name };
@@ -179,10 +179,10 @@ namespace UnityEngine
         }
     }
 
-    public struct Keyframe
+    internal struct Keyframe
     {
         public float time, value;
-        public Keyframe(float time, float value) { this.time = time; this.value = value; }
+        internal Keyframe(float time, float value) { this.time = time; this.value = value; }
     }
 
     /// <summary>Straight between its keys, flat before the first and after the last.</summary>
@@ -190,7 +190,7 @@ namespace UnityEngine
     {
         readonly Keyframe[] keys;
 
-        public AnimationCurve(params Keyframe[] keys) { this.keys = keys.OrderBy(k => k.time).ToArray(); }
+        internal AnimationCurve(params Keyframe[] keys) { this.keys = keys.OrderBy(k => k.time).ToArray(); }
 
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd) =>
             new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
@@ -212,21 +212,12 @@ namespace UnityEngine
     public class WWW : CustomYieldInstruction
     {
         readonly string path;
-        public readonly byte[] bytes;
-        public readonly string error;
+        readonly byte[] bytes;
 
         public WWW(string url)
         {
             path = url.StartsWith("file://") ? new Uri(url).LocalPath : url;
-            try
-            {
-                bytes = File.ReadAllBytes(path);
-            }
-            catch (Exception e)
-            {
-                error = e.Message;
-                bytes = new byte[0];
-            }
+            bytes = File.ReadAllBytes(path);
         }
 
         public override bool keepWaiting => false;

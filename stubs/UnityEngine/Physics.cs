@@ -56,10 +56,9 @@ namespace UnityEngine
     {
         public Vector2 velocity;
         public float angularVelocity;
-        public float mass = 1;
 
-        /// <summary>An impulse adds force / mass to the velocity; a force does so over one step.</summary>
-        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force) => velocity += force / mass * (mode == ForceMode2D.Impulse ? 1 : Time.deltaTime);
+        /// <summary>Of mass 1: an impulse adds the force to the velocity; a force does so over one step.</summary>
+        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force) => velocity += force * (mode == ForceMode2D.Impulse ? 1 : Time.deltaTime);
     }
 
     public struct ContactPoint2D

@@ -14,7 +14,7 @@ namespace UnityEngine
     {
         public static float deltaTime { get; internal set; }
         public static float time => (float)Engine.time;
-        public static int frameCount { get; internal set; }
+        internal static int frameCount;
     }
 
     /// <summary>Logs to the console (standard error) and keeps every line for the host's part to read.</summary>
@@ -24,7 +24,7 @@ namespace UnityEngine
 
         public static void Log(object message) => Write("", message);
         public static void LogWarning(object message) => Write("Warning: ", message);
-        public static void LogError(object message) => Write("Error: ", message);
+        internal static void LogError(object message) => Write("Error: ", message);
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
 
         static void Write(string kind, object message)
@@ -58,7 +58,7 @@ namespace UnityEngine
         static bool wasHeld;
 
         public static bool GetMouseButton(int button) => button == 0 && mouseHeld;
-        public static bool GetMouseButtonDown(int button) => button == 0 && mouseHeld && !wasHeld;
+        internal static bool GetMouseButtonDown(int button) => button == 0 && mouseHeld && !wasHeld;
         public static bool GetMouseButtonUp(int button) => button == 0 && !mouseHeld && wasHeld;
 
         internal static void EndFrame() => wasHeld = mouseHeld;
@@ -145,8 +145,8 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction
     {
-        public bool isDone { get; internal set; }
-        public float progress { get; internal set; }
+        internal bool isDone;
+        internal float progress;
         public bool allowSceneActivation = true;
     }
 }
