@@ -68,5 +68,7 @@ public class SledTests : World
         Assert.NotEqual(map, Object.FindObjectOfType<Player>().name);
         Assert.Single(Object.FindObjectsOfType<Finish>());
         Assert.Equal(15, PlayOut(game));
+        Engine.Run(FinishScreen.showTime + 1.5f);
+        Assert.Equal("Menu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
     }
 }
