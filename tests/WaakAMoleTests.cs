@@ -110,4 +110,21 @@ public class WaakAMoleTests : World
         Assert.Equal("6", Money);
         Assert.Equal(6, PlayOut(game));
     }
+
+    [Fact]
+    public void Targets_that_stay_out_longer_than_every_spots_respawn_keep_coming_with_and_without_hits()
+    {
+        Controller game = Launch("15_WaakAMole", () =>
+        {
+            Controller scene = Scene();
+            scene.fases = new[] { new Controller.Fases { time = 20, spotDuration = 3.2f, spotRespawn = 1 } };
+            return scene;
+        });
+        Engine.Run(5);
+        Assert.Equal(3, Object.FindObjectsOfType<Pos>().Count(Up));
+        Shoot(game, Target().transform.position.x);
+        Shoot(game, Target().transform.position.x);
+        Assert.Equal("6", Money);
+        Assert.Equal(6, PlayOut(game));
+    }
 }

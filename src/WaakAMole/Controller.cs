@@ -99,8 +99,8 @@ namespace WaakAMole
         }
 
         /// <summary>
-        /// Waits in real time, then blocks while counter is 0. Each failed pick of a spot that is
-        /// already showing lowers counter; Pos.Hide raises it again.
+        /// Waits in real time, then blocks while counter is 0. Each shown target lowers counter;
+        /// Pos.Hide raises it again. A pick of a spot that is already showing waits a frame.
         /// </summary>
         IEnumerator Spawn()
         {
@@ -110,8 +110,9 @@ namespace WaakAMole
             {
                 while (!spots[Random.Range(0, spots.Length)].Show(spotDuration))
                 {
-                    counter--;
+                    yield return null;
                 }
+                counter--;
                 StartCoroutine(Spawn());
             }
         }

@@ -28,7 +28,7 @@ namespace WaakAMole
 
         /// <summary>
         /// Returns false without change when a target is already out, which the Controller's spawn
-        /// loop counts as a failed pick.
+        /// loop tries again on the next frame.
         /// </summary>
         public bool Show(float time)
         {
