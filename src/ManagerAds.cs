@@ -155,6 +155,7 @@ public class ManagerAds : MonoBehaviour
     public static void LoadGame(string sceneName)
     {
         Debug.Log("LoadGame: " + sceneName);
+        Menu.Controller.lastGame = sceneName;
         adCallback = () => {
             loadGame(sceneName);
         };

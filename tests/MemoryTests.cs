@@ -86,14 +86,22 @@ public class MemoryTests : World
         var orders = Orders(game);
         Assert.Equal(2, orders.Count);
 
+        Drag(game, (orders.GetValueOrDefault(0) + 1) % 3);
         var first = orders.First();
         Drag(game, first.Value, game.sceneImages[first.Key].transform.position, new Vector3(0, -4));
+        Point(game.sceneImages[Enumerable.Range(0, 3).First(c => !orders.ContainsKey(c))].transform.position);
+        Input.mouseHeld = true;
+        Engine.Frame();
+        Input.mouseHeld = false;
+        Engine.Frame();
+        Assert.False(game.animCharacters[0].parameters.ContainsKey("Wrong"));
         Assert.True(game.buttons[0].interactable);
         Assert.Equal(0, game.bar.position.y);
         Serve(game, orders);
         Assert.False(game.buttons[0].interactable);
         Engine.Run(1);
         Assert.Equal("5", Money);
+        Assert.Contains("Analytics: LevelUp 13_Memory", Debug.log);
 
         orders = Orders(game);
         Assert.Equal(3, orders.Count);

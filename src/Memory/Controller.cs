@@ -22,7 +22,7 @@ namespace Memory
         public Button[] buttons;
 
         [HideInInspector]
-        public int characterN;
+        public int characterN = -1;
         public SpriteRenderer dragImage;
         [Tooltip("Characters animators")]
         public Animator[] animCharacters;
@@ -256,7 +256,7 @@ namespace Memory
                 return;
             }
 
-            if (characterN >= 0)
+            if (isDragging && characterN >= 0)
             {
                 answer(answerN, characterN);
             }
