@@ -78,7 +78,9 @@ public class MoreAppsButton : MonoBehaviour {
 			appsPanel.Add(app);
 		}
 		grid.UpdateSize();
-		bannerApp = appsPanel[UnityEngine.Random.Range(0, appsPanel.Count)];
+		if (appsPanel.Count > 0) {
+			bannerApp = appsPanel[UnityEngine.Random.Range(0, appsPanel.Count)];
+		}
 	}
 
 	private static Sprite ToSprite(Texture2D texture) {

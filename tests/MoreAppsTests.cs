@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -5,13 +7,14 @@ using Xunit;
 
 public class MoreAppsTests : World
 {
-    static MoreAppsButton StartMenu(bool ads)
+    static MoreAppsButton StartMenu(bool ads, string popup = null)
     {
         MoreAppsButton more = null;
         Engine.RegisterScene("Menu", () =>
         {
             more = Persistent(ads).GetComponent<ManagerAds>().moreApps;
             more.showTime = 2;
+            more.uriPopup = popup ?? more.uriPopup;
             Basics();
         });
         StartApp();
@@ -67,5 +70,22 @@ public class MoreAppsTests : World
         Assert.Equal(1, more.grid.transform.childCount);
         Assert.Null(more.showImage.sprite);
         Assert.Empty(more.appsButton);
+    }
+
+    [Fact]
+    public void With_no_active_app_the_button_still_cycles_the_panel_stays_empty_and_no_banner_shows()
+    {
+        string popup = Path.Combine(Directory.CreateDirectory(Application.persistentDataPath).FullName, "popup.xml");
+        File.WriteAllText(popup, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "moreapps", "popup.xml")).Replace("<active>true", "<active>false"));
+        MoreAppsButton more = StartMenu(true, new Uri(popup).AbsoluteUri);
+        Engine.Run(1);
+        Assert.Empty(Entries(more));
+        Assert.Equal("colors-icon", more.showImage.sprite.name);
+        Engine.Run(2);
+        Assert.Equal("numbers-icon", more.showImage.sprite.name);
+        Engine.Run(ManagerAds.instance.crossPromotionTime);
+        ManagerAds.OpenMenu();
+        Assert.False(more.bannerObject.activeSelf);
+        Assert.Contains("Warning: Banner app was null", Debug.log);
     }
 }
