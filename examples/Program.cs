@@ -1,6 +1,7 @@
 // Does Unity's part for one game of the collection, through the stand-in in stubs/: the menu and
-// FindPairs scenes are registered by name, Main starts, the game is launched from the menu, and a
-// player who remembers the cards it has seen plays with the mouse until the time runs out.
+// FindPairs scenes are registered by name, Main starts, the game is bought as the menu's shop would
+// and launched from the menu, and a player who remembers the cards it has seen plays with the mouse
+// until the time runs out.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -22,6 +23,8 @@ class Program : Scenes
         Engine.Frame();
         Console.WriteLine("Menu: money " + Menu.HUD.instance.money.text);
 
+        if (!ManagerUser.isBought("3_FindPairs"))
+            ManagerUser.buyGame("3_FindPairs");
         ManagerAds.LoadGame("3_FindPairs");
         Engine.Run(1.2f);
         Console.WriteLine("Playing " + SceneManager.GetActiveScene().name + ": " + Hud);
