@@ -20,7 +20,7 @@ public class AutotranslatedImage : MonoBehaviour
 
     private void Start()
     {
-        // Until ManagerUser.READY is set, this waits only one frame before reading the language.
+        // Until ManagerUser.READY is set, this waits frame by frame before reading the language.
         if (!ManagerUser.READY)
         {
             StartCoroutine(delayedStart()); // wait for the languaje to be downloaded
@@ -33,7 +33,8 @@ public class AutotranslatedImage : MonoBehaviour
 
     private IEnumerator delayedStart()
     {
-        yield return null;
+        while (!ManagerUser.READY)
+            yield return null;
         changeImage();
     }
 

@@ -20,7 +20,7 @@ public class AutotranslatedTextMeshPro : MonoBehaviour
 
     private void Start()
     {
-        // When the user data is not ready, the text is set one frame later without checking again.
+        // When the user data is not ready, the text is set on the first frame that it is.
         if (!ManagerUser.READY)
         {
             StartCoroutine(delayedStart()); // wait for the languaje to be downloaded
@@ -33,7 +33,8 @@ public class AutotranslatedTextMeshPro : MonoBehaviour
 
     private IEnumerator delayedStart()
     {
-        yield return null;
+        while (!ManagerUser.READY)
+            yield return null;
         changeText();
     }
 

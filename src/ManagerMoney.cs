@@ -11,9 +11,6 @@ public static class ManagerMoney
         if (amount == 0)
             return;
 
-        if (Money == MaximumMoney)
-            return;
-
         // THE MONEY CAN NOT BE LOWER THAN 0
         Money = Mathf.Max(Money - amount, 0);
         updateData();

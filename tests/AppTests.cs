@@ -100,6 +100,8 @@ public class AppTests : World
         ManagerMoney.add(150);
         Assert.Equal("100", Money);
         Assert.Equal(100, ManagerUser.dataLoad().Money);
+        ManagerMoney.substract(40);
+        Assert.Equal(60, ManagerUser.dataLoad().Money);
 
         Assert.True(ManagerAds.IsInterstitialReady());
         ManagerMoney.buyFreeAd();

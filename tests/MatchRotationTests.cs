@@ -58,6 +58,20 @@ public class MatchRotationTests : World
         Assert.Equal("30", Money);
         Assert.Equal(8, Tiles.Except(tiles).Count());
         Assert.NotEqual(Look(tiles[0]).mainTexture, Look(Tiles[0]).mainTexture);
-        Assert.Equal(30, PlayOut(game));
+
+        // The last two tiles are turned right one after the other, both turns still animating.
+        Division[] last = Tiles.Where(t => !Upright(t)).Take(2).ToArray();
+        foreach (Division tile in Tiles.Except(last))
+            while (!Upright(tile))
+                Turn(tile);
+        foreach (Division tile in last)
+            while ((tile.transform.eulerAngles.z + 45) % 360 < 270)
+                Turn(tile);
+        game.rotationTime = 0.5f;
+        Click(last[0]);
+        Click(last[1]);
+        Engine.Run(2);
+        Assert.Equal("60", Money);
+        Assert.Equal(60, PlayOut(game));
     }
 }

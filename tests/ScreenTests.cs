@@ -59,6 +59,15 @@ public class ScreenTests : World
         ManagerUser.languageChange("xx");
         Open("Screens");
         Assert.Equal("Hola,Jugar,es", Shown);
+
+        // The user data is still being loaded for more than a frame after the screen starts.
+        ManagerUser.READY = false;
+        ManagerUser.UserInfo = null;
+        Open("Screens");
+        Engine.Frame();
+        ManagerUser.dataLoad();
+        Engine.Frame();
+        Assert.Equal("Hola,Jugar,es", Shown);
     }
 
     static Finger Target(float x)

@@ -67,6 +67,10 @@ public class SledTests : World
         Assert.True(player == null && finish == null);
         Assert.NotEqual(map, Object.FindObjectOfType<Player>().name);
         Assert.Single(Object.FindObjectsOfType<Finish>());
+        for (int i = 0; i < 300 && !game.launchBar.activeSelf; i++)
+            Engine.Frame();
+        game.ScreenDetectionCallbackUp();
+        Assert.True(game.launchBar.activeSelf);
         Assert.Equal(15, PlayOut(game));
         Engine.Run(FinishScreen.showTime + 1.5f);
         Assert.Equal("Menu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);

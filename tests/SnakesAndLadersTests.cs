@@ -66,6 +66,7 @@ public class SnakesAndLadersTests : World
     public void Turns_go_round_ladders_lift_snakes_drop_and_the_first_on_the_last_field_wins()
     {
         Controller game = Launch("16_SnakesAndLaders", Scene);
+        Assert.Equal("16_SnakesAndLaders", Menu.Controller.lastGame);
         Assert.True(game.playerSelectionPanel.activeSelf);
         Field[] fields = game.board.GetComponentsInChildren<Field>();
         Image shown = game.currentPlayer.GetComponent<Image>();

@@ -118,6 +118,7 @@ public class WaakAMoleTests : World
         {
             Controller scene = Scene();
             scene.fases = new[] { new Controller.Fases { time = 20, spotDuration = 3.2f, spotRespawn = 1 } };
+            scene.shotCooldown = 0.2f;
             return scene;
         });
         Engine.Run(5);
@@ -125,6 +126,13 @@ public class WaakAMoleTests : World
         Shoot(game, Target().transform.position.x);
         Shoot(game, Target().transform.position.x);
         Assert.Equal("6", Money);
-        Assert.Equal(6, PlayOut(game));
+
+        // A second bullet reaches the target during its hit animation.
+        float x = Target().transform.position.x;
+        Pull(game, x);
+        Engine.Run(0.3f);
+        Shoot(game, x);
+        Assert.Equal("9", Money);
+        Assert.Equal(9, PlayOut(game));
     }
 }

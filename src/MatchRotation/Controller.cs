@@ -59,6 +59,7 @@ namespace MatchRotation
 
             for (int i = 0; i < divisions.Length; i++)
             {
+                Destroy(divisions[i].GetComponent<Renderer>().material);
                 Destroy(divisions[i]);
             }
 
@@ -156,6 +157,7 @@ namespace MatchRotation
         IEnumerator rotateSingleAnimation(int index)
         {
             Transform single = divisions[index].transform;
+            bool solved = wrong == 0;
 
             Quaternion rot1 = single.rotation;
             Quaternion rot2 = Quaternion.Euler(0, 0, answers[index] * 90);
@@ -170,9 +172,9 @@ namespace MatchRotation
             }
             single.rotation = rot2;
 
-            // Checks after the animation finishes, so the last turn is seen before the new picture
-            // is built.
-            if(wrong == 0)
+            // Only the turn that solved the picture scores, after its animation finishes, so the
+            // last turn is seen before the new picture is built.
+            if(solved)
             {
                 Store.instance.wallet.ScorePoints(pointsPuzzle, 0f);
 

@@ -198,8 +198,8 @@ namespace Sled
 		}
 
 		/// <summary>
-		/// routine is null once HoldPressing has already launched on timeout, so releasing
-		/// afterwards does not launch a second time.
+		/// routine is null once HoldPressing has already launched on timeout or a release has
+		/// launched, so releasing afterwards does not launch a second time.
 		/// </summary>
 		public void StopPressing()
 		{
@@ -207,6 +207,7 @@ namespace Sled
 			if (routine != null)
 			{
 				StopCoroutine(routine);
+				routine = null;
 				Launch();
 			}
 		}

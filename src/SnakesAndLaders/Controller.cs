@@ -91,7 +91,7 @@ namespace SnakesAndLaders
         /// </summary>
         private void Awake()
         {
-            Menu.Controller.lastGame = "BakingCake";
+            Menu.Controller.lastGame = "16_SnakesAndLaders";
         }
         protected override void initialization()
         {

@@ -17,6 +17,7 @@ namespace WaakAMole
         private float duration = .2f;
         private Animator _anim;
         private BoxCollider2D col;
+        private bool hit;
         public static Controller controller;
         public Vector3 splashPos;
         public Spot parent;
@@ -33,6 +34,7 @@ namespace WaakAMole
         public void Show()
         {
             col.enabled = true;
+            hit = false;
             StartCoroutine(Move(hidden, visible, visibleScale));
         }
 
@@ -70,12 +72,15 @@ namespace WaakAMole
 
 
         /// <summary>
-        /// Whatever enters the trigger, here the bullet, is destroyed, and the hit scores at once;
-        /// the target hides after a 1 second hit animation.
+        /// Whatever enters the trigger, here the bullet, is destroyed, and the first hit scores at
+        /// once; the target hides after a 1 second hit animation.
         /// </summary>
         void OnTriggerEnter2D(Collider2D col)
         {
             Destroy(col.gameObject);
+            if (hit)
+                return;
+            hit = true;
             StartCoroutine(GetHit(col.transform.position));
         }
 
