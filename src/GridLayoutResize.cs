@@ -25,12 +25,12 @@ public class GridLayoutResize : MonoBehaviour
     if (this.resizeWidthChildren) {
       int childCount = this.transform.childCount;
       if (this.vertical) {
-        // Grows to fit all children; 10 children in 4 cols gives 2.5 rows of height, with no
-        // rounding up.
-        this.rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, this.layout.cellSize.y * (float)childCount / (float)this.cols);
+        // Grows to fit all children; 10 children in 4 cols gives 3 rows of height, a partial row
+        // rounded up.
+        this.rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, this.layout.cellSize.y * Mathf.CeilToInt((float)childCount / (float)this.cols));
       }
       if (this.horizontal) {
-        this.rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, this.layout.cellSize.x * (float)childCount / (float)this.rows);
+        this.rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, this.layout.cellSize.x * Mathf.CeilToInt((float)childCount / (float)this.rows));
       }
     }
   }
@@ -45,10 +45,10 @@ public class GridLayoutResize : MonoBehaviour
     if (this.resizeWidthChildren) {
       int childCount = this.transform.childCount;
       if (this.vertical) {
-        this.rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, this.layout.cellSize.y * (float)childCount / (float)this.cols);
+        this.rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, this.layout.cellSize.y * Mathf.CeilToInt((float)childCount / (float)this.cols));
       }
       if (this.horizontal) {
-        this.rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, this.layout.cellSize.x * (float)childCount / (float)this.rows);
+        this.rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, this.layout.cellSize.x * Mathf.CeilToInt((float)childCount / (float)this.rows));
       }
     }
   }

@@ -263,9 +263,9 @@ public class ManagerAds : MonoBehaviour
     {
         // The balance is read before add, so the animation runs from the old value to the new one,
         // e.g. 500 to 600 with the default reward of 100.
-        AnalyticsEvent.ItemAcquired(AcquisitionType.Soft, "Store", 100, "rewardedVideo", "radish");
+        AnalyticsEvent.ItemAcquired(AcquisitionType.Soft, "Store", videoReward, "rewardedVideo", "radish");
         int score = ManagerMoney.getMoney();
-        StartCoroutine(Menu.HUD.instance.scoreAnimation(score, score + videoReward));
+        StartCoroutine(Menu.HUD.instance.scoreAnimation(score, Mathf.Min(score + videoReward, ManagerMoney.getMaximumMoney())));
         Debug.Log("Reward gained: " + videoReward);
         ManagerMoney.add(videoReward);
     }

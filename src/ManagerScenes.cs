@@ -25,7 +25,6 @@ public static class ManagerScenes
         {
             loadMode = LoadSceneMode.Additive;
             loadedScenes.Add(sceneName);
-            _loadedScenes.Add(SceneManager.GetSceneByName(sceneName));
         }
         else
         {
@@ -33,11 +32,12 @@ public static class ManagerScenes
             loadedScenes.Clear();
             loadedScenes.Add(sceneName);
             _loadedScenes.Clear();
-            _loadedScenes.Add(SceneManager.GetSceneByName(sceneName));
         }
         // Recorded before the load call, so it names the requested scene even while loading.
         lastScene = sceneName;
         SceneManager.LoadScene(sceneName, loadMode);
+        // Fetched after the load call: a scene not yet loaded has no valid handle before it.
+        _loadedScenes.Add(SceneManager.GetSceneByName(sceneName));
     }
 
     public static AsyncOperation loadSceneAsync(string sceneName, mode m)
@@ -48,7 +48,6 @@ public static class ManagerScenes
         {
             loadMode = LoadSceneMode.Additive;
             loadedScenes.Add(sceneName);
-            _loadedScenes.Add(SceneManager.GetSceneByName(sceneName));
         }
         else
         {
@@ -56,10 +55,10 @@ public static class ManagerScenes
             loadedScenes.Clear();
             loadedScenes.Add(sceneName);
             _loadedScenes.Clear();
-            _loadedScenes.Add(SceneManager.GetSceneByName(sceneName));
         }
         lastScene = sceneName;
         AsyncOperation async = SceneManager.LoadSceneAsync(sceneName, loadMode);
+        _loadedScenes.Add(SceneManager.GetSceneByName(sceneName));
         // The caller must set allowSceneActivation to true. Until then Unity holds the load at
         // progress 0.9 and the scene never activates.
         async.allowSceneActivation = false;
@@ -68,7 +67,7 @@ public static class ManagerScenes
 
     public static void unloadScene(string sceneName)
     {
-        for (int q = 0; q < _loadedScenes.Count; q++)
+        for (int q = _loadedScenes.Count - 1; q >= 0; q--)
         {
             if (loadedScenes[q] == sceneName)
             {

@@ -86,9 +86,8 @@ public static class ManagerUser {
 			//file exists
 			BinaryFormatter bf = new BinaryFormatter();
 			bf.Binder = new UserInfoBinder();
-			FileStream fs = File.Open(file, FileMode.Open);
-			UserInfo = (User)bf.Deserialize(fs);
-			fs.Close();
+			using (FileStream fs = File.Open(file, FileMode.Open))
+				UserInfo = (User)bf.Deserialize(fs);
 		}
 		READY = true; 
 		return UserInfo;

@@ -724,7 +724,7 @@ namespace Maze {
                     // Reconstruimos el camino
                     List<Posicion> path = BFS(camino[camino.Count - 1], camino[0], matriz);
                     // When the search fails, each blocked cell is released in turn. If all three
-                    // searches fail, path is null and gets stored anyway.
+                    // searches fail, the current route is kept.
                     if ( path == null ) {
                         somevisitar.Remove(inicioBack);
                         matriz[inicioBack.y, inicioBack.x] = 0;
@@ -733,8 +733,10 @@ namespace Maze {
                             somevisitar.Remove(finalBack);
                             matriz[finalBack.y, finalBack.x] = 0;
                             path = BFS(camino[camino.Count - 1], camino[0], matriz);
-                            if ( path == null )
+                            if ( path == null ) {
                                 Debug.Log("Mutar Caminos Rebuild NULL");
+                                path = camino;
+                            }
                         }
                     }                     
 

@@ -170,7 +170,7 @@ namespace NinjaFruit
         /// </summary>
         private void multiple(int amount)
         {
-            int[] indices = EvraTro.Utils.ShuffledIndexArray(amount);
+            int[] indices = EvraTro.Utils.ShuffledIndexArray(starts.Length);
 
             for (int i = 0; i < amount; i++)
             {

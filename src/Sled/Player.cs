@@ -134,6 +134,7 @@ namespace Sled
 		{
 			// reposicionar jugador y recolocar ángulo a 0
 			transform.position = startPosition;
+			transform.rotation = Quaternion.identity;
 			checkedCalled = false;
 
 			// resetear velocidad
