@@ -103,7 +103,7 @@ namespace Maze {
 
             // Setup particulas
             for(int i = 0; i < 3; i++ ) {
-                particulas[i] = Instantiate(caminoParticula) as GameObject;
+                particulas[i] = Instantiate(caminoParticula);
                 particulasSystem[i] = particulas[i].GetComponent<ParticleSystem>();
                 particulasSystem[i].Stop();
             }
@@ -495,7 +495,7 @@ namespace Maze {
                     break;
             }
 
-            GameObject go = Instantiate(modelo, parentSegmentos) as GameObject;
+            GameObject go = Instantiate(modelo, parentSegmentos);
             // A worked example for x=3, y=2: the position is centro plus (3·0.75·w, −2·h), and the
             // odd-column shift then lowers it by a further 0.5·h.
             go.transform.position = centro.transform.position + new Vector3(p.x * casillaAncho * offsetHorizontal, -p.y * casillaAlto, 0);
@@ -512,10 +512,10 @@ namespace Maze {
         /// -1. The list therefore runs from end to start. After 500 steps it gives up and returns
         /// null.
         /// </summary>
-        private List<Posicion> Backpath(int y, int x, int endY, int endX, Posicion[,] HyG) {
+        private List<Posicion> Backpath(int y, int x, int endY, int endX, Posicion[,] padres) {
             List<Posicion> c = new List<Posicion>();
             c.Add(new Posicion(endY, endX));
-            Posicion p = HyG[endY, endX];
+            Posicion p = padres[endY, endX];
 
             int it = 0;
 
@@ -525,7 +525,7 @@ namespace Maze {
                     return null;          
 
                 c.Add(p);
-                p = HyG[p.y, p.x];
+                p = padres[p.y, p.x];
             }
 
             return c;
@@ -534,13 +534,13 @@ namespace Maze {
         private List<Posicion> BFS(int Y, int X, int endY, int endX, int[,] matriz) {
 
             List<Posicion> cola = new List<Posicion>();
-            Posicion[,] hayGustan = new Posicion[matriz.GetLength(0), matriz.GetLength(1)];
+            Posicion[,] padres = new Posicion[matriz.GetLength(0), matriz.GetLength(1)];
             // A cell with a nonzero value counts as blocked. Cells marked -1 by MutarCaminos can
             // never be entered.
             int[,] visitados = Utils.CopyArray2D(matriz);
             cola.Add(new Posicion(Y, X));
             visitados[Y, X] = 1;
-            hayGustan[Y, X] = new Posicion(-1, -1);
+            padres[Y, X] = new Posicion(-1, -1);
             bool end = false;
 
             
@@ -560,7 +560,7 @@ namespace Maze {
 			        int py = p.y + adyNormal[j, 1];
 			        if (Dentro(py, px) && visitados[py, px] == 0) {
 				        visitados[py, px] = visitados[p.y, p.x] + 1;
-				        hayGustan[py, px] = new Posicion(p.y, p.x);
+				        padres[py, px] = new Posicion(p.y, p.x);
 				        cola.Add(new Posicion(py, px));
                         // The search ends as soon as the goal is first discovered, and the route
                         // found is a shortest one in cells.
@@ -574,7 +574,7 @@ namespace Maze {
 			        int py = p.y + adyacentes[j, 1];
 			        if (Dentro(py, px) && visitados[py, px] == 0) {
 				        visitados[py, px] = visitados[p.y, p.x] + 1;
-				        hayGustan[py, px] = new Posicion(p.y, p.x);
+				        padres[py, px] = new Posicion(p.y, p.x);
 				        cola.Add(new Posicion(py, px));
 				        end = px == endX && py == endY;
 			        }
@@ -587,7 +587,7 @@ namespace Maze {
                 return null;
 
             // Backtracking camino
-            return Backpath(Y, X, endY, endX, hayGustan);
+            return Backpath(Y, X, endY, endX, padres);
         }
 
         private List<Posicion> BFS(Posicion start, Posicion end, int[,] matriz) {
@@ -682,11 +682,11 @@ namespace Maze {
                 List<Posicion> camino = caminos[(principio + i) % caminos.Count];
 
                 // Nos creamos estructuras temporales ya que queremos asegurar los caminos bien formados
-                List<Posicion> somevisitar = new List<Posicion>(); 
+                List<Posicion> bloqueadas = new List<Posicion>(); 
 
                 int it = 0;
                 // On each pass two inner cells of the current route are blocked and the route is
-                // searched again. Blocked cells build up in somevisitar, which forces the detours
+                // searched again. Blocked cells build up in bloqueadas, which forces the detours
                 // to grow.
                 while (camino.Count < longitudTarget) {
                     it++;
@@ -699,8 +699,8 @@ namespace Maze {
 
                     // Creamos matriz con los paths a pintar liberados
                     int[,] matriz = new int[tableroAlto, tableroAncho];
-                    for (int j = 0; j < somevisitar.Count; j++) {
-                        matriz[somevisitar[j].y, somevisitar[j].x] = -1;
+                    for (int j = 0; j < bloqueadas.Count; j++) {
+                        matriz[bloqueadas[j].y, bloqueadas[j].x] = -1;
                     }
 
                     // Escogemos 2 posiciones random de la matriz base (evitando cogr le ultima)
@@ -718,19 +718,19 @@ namespace Maze {
 
                     Posicion inicioBack = new Posicion(camino[r1].y, camino[r1].x);
                     Posicion finalBack = new Posicion(camino[r2].y, camino[r2].x);
-                    somevisitar.Add(inicioBack);
-                    somevisitar.Add(finalBack);
+                    bloqueadas.Add(inicioBack);
+                    bloqueadas.Add(finalBack);
 
                     // Reconstruimos el camino
                     List<Posicion> path = BFS(camino[camino.Count - 1], camino[0], matriz);
                     // When the search fails, each blocked cell is released in turn. If all three
                     // searches fail, the current route is kept.
                     if ( path == null ) {
-                        somevisitar.Remove(inicioBack);
+                        bloqueadas.Remove(inicioBack);
                         matriz[inicioBack.y, inicioBack.x] = 0;
                         path = BFS(camino[camino.Count - 1], camino[0], matriz);
                         if ( path == null ) {
-                            somevisitar.Remove(finalBack);
+                            bloqueadas.Remove(finalBack);
                             matriz[finalBack.y, finalBack.x] = 0;
                             path = BFS(camino[camino.Count - 1], camino[0], matriz);
                             if ( path == null ) {
