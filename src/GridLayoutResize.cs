@@ -21,16 +21,16 @@ public class GridLayoutResize : MonoBehaviour
     this.rt = GetComponent<RectTransform>();
     this.layout = GetComponent<GridLayoutGroup>();
     // Cells split the rect evenly; an 800x200 rect with 4 cols and 1 row gives 200x200 cells.
-    this.layout.cellSize = new Vector2(this.rt.rect.width / (float)this.cols, this.rt.rect.height / (float)this.rows);
+    this.layout.cellSize = new Vector2(this.rt.rect.width / this.cols, this.rt.rect.height / this.rows);
     if (this.resizeWidthChildren) {
       int childCount = this.transform.childCount;
       if (this.vertical) {
         // Grows to fit all children; 10 children in 4 cols gives 3 rows of height, a partial row
         // rounded up.
-        this.rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, this.layout.cellSize.y * Mathf.CeilToInt((float)childCount / (float)this.cols));
+        this.rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, this.layout.cellSize.y * Mathf.CeilToInt((float)childCount / this.cols));
       }
       if (this.horizontal) {
-        this.rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, this.layout.cellSize.x * Mathf.CeilToInt((float)childCount / (float)this.rows));
+        this.rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, this.layout.cellSize.x * Mathf.CeilToInt((float)childCount / this.rows));
       }
     }
   }
@@ -45,10 +45,10 @@ public class GridLayoutResize : MonoBehaviour
     if (this.resizeWidthChildren) {
       int childCount = this.transform.childCount;
       if (this.vertical) {
-        this.rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, this.layout.cellSize.y * Mathf.CeilToInt((float)childCount / (float)this.cols));
+        this.rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, this.layout.cellSize.y * Mathf.CeilToInt((float)childCount / this.cols));
       }
       if (this.horizontal) {
-        this.rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, this.layout.cellSize.x * Mathf.CeilToInt((float)childCount / (float)this.rows));
+        this.rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, this.layout.cellSize.x * Mathf.CeilToInt((float)childCount / this.rows));
       }
     }
   }

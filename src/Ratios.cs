@@ -17,7 +17,7 @@ public static class Ratios {
     ratioY = Screen.height / editorY;
     ratioX = Screen.width  / editorX;
     // Aspect relative to the design aspect; 1 means the same shape, above 1 means a wider screen.
-    ratioXY = ((float)Screen.width / (float)Screen.height) / editorRatio;
+    ratioXY = ((float)Screen.width / Screen.height) / editorRatio;
   }
 
   public static void SetRectTransformScale(RectTransform t) {
