@@ -51,8 +51,7 @@ public static class Ratios {
   }
 
     /// <summary>
-    /// These fields read the pixel sizes declared below; static fields start in textual order, so
-    /// these entries stay null unless the sizes are declared above them.
+    /// Each device's screen in pixels, from the sizes declared below.
     /// </summary>
     public static class iOS
   {

@@ -48,7 +48,7 @@ namespace Memory
 
         protected override void initialization()
         {
-            if (Screen.width == 2436)
+            if (Screen.width == Ratios.iOS.iPhoneX.width)
             {
                 Camera.main.orthographicSize = 4.17f;
             }

@@ -50,7 +50,7 @@ namespace Sled
 
             // A looping slide sound is created once and paused. After that it is only paused or
             // resumed, so it is never started twice.
-            slideSource = ManagerSound.PlaySound(slideSound, true, ManagerSound.CH_FIRST_FREE, 2, 2);
+            slideSource = ManagerSound.PlaySound(slideSound, true, ManagerSound.CH_FIRST_FREE, ManagerSound.GROUP_EFFECTS, 2);
             slideSource.Pause(true);
 
 			ps = GetComponentInChildren<ParticleSystem>();
