@@ -68,7 +68,7 @@ namespace Crosswords {
         bool _drawing;
 
         protected override void initialization() {
-            Grid.cc = this;
+            Grid.controller = this;
             Grid.GridColor = gridColor;
             Grid.MarkColor = markColor;
 
@@ -197,12 +197,12 @@ namespace Crosswords {
             }
 
             for (int i = 0; i < solutionObjects.Length; i++) {
-                bool size = i < solution.Count;
-                if (size) {
+                bool inSolution = i < solution.Count;
+                if (inSolution) {
                     solutionImages[i].sprite = gridImage[solution[i]];
                 }
 
-                solutionObjects[i].SetActive(size);
+                solutionObjects[i].SetActive(inSolution);
             }
         }
 
@@ -245,18 +245,18 @@ namespace Crosswords {
                 }
             }
             else {
-                bool changeDir = activeGrids.Count >= 2;
-                if (changeDir) {
+                bool sameDirection = activeGrids.Count >= 2;
+                if (sameDirection) {
                     Grid last = activeGrids[activeGrids.Count - 1];
                     int dirI = gc.i - last.i;
                     int dirJ = gc.j - last.j;
                     Debug.Log("Dir: " + dirI + ", " + dirJ);
                     // Only extends one cell at a time while the new cell keeps the same step as
                     // the last two; otherwise the whole line is rebuilt from the first cell.
-                    changeDir = activeGrids[activeGrids.Count - 2].i == last.i - dirI && activeGrids[activeGrids.Count - 2].j == last.j - dirJ;
+                    sameDirection = activeGrids[activeGrids.Count - 2].i == last.i - dirI && activeGrids[activeGrids.Count - 2].j == last.j - dirJ;
                 }
 
-                if (changeDir) {
+                if (sameDirection) {
                     activeGrids.Add(gc);
                     gc.Mark();
                 } else {

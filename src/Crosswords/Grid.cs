@@ -14,7 +14,7 @@ namespace Crosswords {
         public Image simbol;
 
         private bool first;
-        public static Controller cc;
+        public static Controller controller;
         public static Color MarkColor;
         public static Color GridColor;
         bool disabled = false;
@@ -127,17 +127,17 @@ namespace Crosswords {
 
         public void PointerDownCallback() {
             if (disabled) return;
-            cc.firstGrid(this);
+            controller.firstGrid(this);
         }
 
         public void PointerEnterCallback() {
             if (disabled) return;
-            cc.midGrid(this);
+            controller.midGrid(this);
         }
 
         public void PointerUpCallback() {
             if (disabled) return;
-            cc.lastGrid();
+            controller.lastGrid();
         }
     }
 }

@@ -147,17 +147,17 @@ namespace Memory
             rend.color = new Color(1, 1, 1, 0);
         }
 
-        IEnumerator active(int i)
+        IEnumerator active(int orders)
         {
             // Opens input only after the last order has been shown and has faded out.
-            yield return new WaitForSecondsRealtime(i * delayTime + showTime + fadeTime * 2);
+            yield return new WaitForSecondsRealtime(orders * delayTime + showTime + fadeTime * 2);
             MoveBar(true);
 
             ready = true;
-            for (int i1 = 0; i1 < buttons.Length; i1++)
+            for (int i = 0; i < buttons.Length; i++)
             {
-                buttons[i1].interactable = true;
-                canvasImages[i1].color = new Color(1, 1, 1, 1);
+                buttons[i].interactable = true;
+                canvasImages[i].color = new Color(1, 1, 1, 1);
             }
         }
 
