@@ -30,7 +30,7 @@ namespace WaakAMole {
 			Destroy(gameObject);
 		}
 
-		private void OnDetroy() {
+		private void OnDestroy() {
 			StopAllCoroutines();
 		}
 	}

@@ -90,8 +90,7 @@ namespace WaakAMole
             _anim.Play("Hit");
             ManagerSound.PlayEffect(smashSound);
             controller.AddPoints(transform.TransformPoint(splashPos));
-            float duration = 1;
-            yield return new WaitForSeconds(duration);
+            yield return new WaitForSeconds(1);
             Hide();
         }
     }
