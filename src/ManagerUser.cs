@@ -181,8 +181,7 @@ public static class ManagerUser {
 			if (UserInfo.Scores [i].game == currentScene) {
 				int oldscore;
 				if (UserInfo.Scores [i].score == -1) {
-					// The first assignment is overwritten; only the stored score matters here.
-					oldscore = UserInfo.Scores [i].score = score;
+					UserInfo.Scores [i].score = score;
 					oldscore = -2;
 				} else if (UserInfo.Scores [i].score <= score) {
 					oldscore = UserInfo.Scores [i].score;
